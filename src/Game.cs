@@ -2319,5 +2319,5 @@ public class Game : MonoBehaviour
         }
     }
 
-    static bool inited = false;
+    bool inited = false;
 }

@@ -10,6 +10,13 @@ public class SoundClip
 }
 public class MusicController : MonoBehaviour
 {
+    // Sound slots of the shop's menu sounds
+    public enum SoundClips
+    {
+        MenuSelection = 0,
+        MenuMaxedOut = 11
+    }
+
     public static MusicController musicController;
 
     public AudioSource music;
@@ -83,23 +90,23 @@ public class MusicController : MonoBehaviour
         music.Play();
     }
 
-    public void PlaySounds(int id)
+    public void PlaySounds(int musicID)
     {
         if (sounds.volume == 0)
         {
             return;
         }
-        sounds.PlayOneShot(soundClips[id].clip, soundClips[id].volume);
+        sounds.PlayOneShot(soundClips[musicID].clip, soundClips[musicID].volume);
     }
 
-    public void PlayPitchingSounds(int id, float pitchScale = 1)
+    public void PlayPitchingSounds(int musicID, float pitch = 1)
     {
         if (sounds.volume == 0)
         {
             return;
         }
-        pitchingSource.pitch = pitchScale;
-        pitchingSource.PlayOneShot(soundClips[id].clip, soundClips[id].volume);
+        pitchingSource.pitch = pitch;
+        pitchingSource.PlayOneShot(soundClips[musicID].clip, soundClips[musicID].volume);
     }
 
     public void PlayLoopSound(int id, bool loop = true)
@@ -124,10 +131,10 @@ public class MusicController : MonoBehaviour
         pitchingSource.pitch = pitch;
     }
 
-    public IEnumerator PlaySoundsWithDelay(int id, float delay)
+    public IEnumerator PlaySoundsWithDelay(int musicID, float delay)
     {
         yield return new WaitForSeconds(delay);
-        PlaySounds(id);
+        PlaySounds(musicID);
     }
 
     private void Update()
@@ -166,4 +173,11 @@ public class MusicController : MonoBehaviour
             testPitchingTimer = 0;
         }
     }
+}
+
+// Sound slots of the achievement sounds
+public static class SoundID
+{
+    public const int achievementDone = 15;
+    public const int diamonds = 20;
 }

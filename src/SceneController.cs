@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 using TMPro;
-using UnityEngine.SocialPlatforms;
 
 public class SceneController : MonoBehaviour
 {
