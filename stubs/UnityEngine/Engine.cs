@@ -29,7 +29,7 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene builder and frame count (for a fresh run in the same process).</summary>
         public static void Reset()
         {
-            foreach (var go in objects)
+            foreach (var go in objects.ToArray())
                 MarkDestroyed(go);
             objects.Clear();
             behaviours.Clear();

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void SplashAndLogoLeadToTheMenuInEnglishWithMusic()
+    {
+        var host = Play.Start();
+
+        Assert.Equal(Scene.menu, host.CurrentScreen);
+        Assert.Equal("English", host.scene.language.textConfig.EN);
+        Assert.Equal("SCORE", host.scene.language.scoreLabel.text);
+        Assert.Equal("SETTINGS", host.scene.language.settings.text);
+        var music = host.scene.music.music;
+        Assert.True(music.isPlaying);
+        Assert.Contains(music.clip.name, new[] { "menuTrack1", "menuTrack2" });
+        Assert.Equal(0.5f, music.volume);
+        Assert.Contains("[Play]", host.Screen());
+    }
+}
