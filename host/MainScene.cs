@@ -135,7 +135,7 @@ public class MainScene
         var go = Obj(name, parent, x, y);
         go.AddComponent<Block>();
         var particles = go.AddComponent<ParticleSystem>();
-        particles.main.duration = 0.5f;
+        particles.main.duration = 0.3f;
         particles.main.stopAction = ParticleSystemStopAction.Disable;
         return go;
     }
@@ -297,8 +297,8 @@ public class MainScene
         var shines = Add<ShineRotation>("Shines", result.newBestScore.transform);
         shines.shine1 = Img("Shine1", shines.transform, new Sprite("shine")).transform;
         shines.shine2 = Img("Shine2", shines.transform, new Sprite("shine")).transform;
-        result.diamonds = new GameObject[5];
-        for (int i = 0; i < 5; i++)
+        result.diamonds = new GameObject[10];
+        for (int i = 0; i < 10; i++)
         {
             result.diamonds[i] = Img("FlyingDiamond" + (i + 1), rt, new Sprite("diamond")).gameObject;
             result.diamonds[i].SetActive(false);
