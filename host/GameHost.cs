@@ -180,7 +180,7 @@ public class GameHost
             var image = go.GetComponent<Image>();
             if (button != null)
                 text.AppendLine("[" + go.name + "]" + (label != null ? " " + label.text : "") + (button.interactable ? "" : " (inactive)"));
-            else if (label != null && label.enabled && label.text.Length > 0)
+            else if (label != null && label.enabled && label.color.a > 0.01f && label.text.Length > 0)
                 text.AppendLine(go.name + ": " + label.text);
             if (slider != null)
                 text.AppendLine(go.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));

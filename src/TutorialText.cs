@@ -84,7 +84,7 @@ public class TutorialText : MonoBehaviour
 		// fade out
 		if (fadeOut)
 		{
-			if (text.color == new Color(1f, 0.5f, 0f, 0)) { fadeOut = false; return; }
+			if (text.color == new Color(1f, 0.5f, 0f, 0)) { fadeOut = false; if (disableObject) gameObject.SetActive(false); return; }
 
 			if (alphaOutTimer > 0)
 			{
