@@ -185,7 +185,9 @@ public class GameHost
             if (slider != null)
                 text.AppendLine(go.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture));
             if (image != null && image.enabled && image.sprite != null && button == null)
-                text.AppendLine(go.name + ": (" + image.sprite.name + ")");
+                text.AppendLine(go.name + ": (" + image.sprite.name + ")"
+                    + (go.transform.eulerAngles.z != 0f ? " turned " + Mathf.RoundToInt(go.transform.eulerAngles.z) + "°" : "")
+                    + (image.color.a < 1f ? " alpha " + image.color.a.ToString("0.00", CultureInfo.InvariantCulture) : ""));
         }
     }
 

@@ -271,10 +271,10 @@ public class MainScene
         var menuScene = menuPanel.gameObject.AddComponent<MenuScene>();
         var playButton = Btn("Play", menuPanel, () => sceneController.MenuToGame());
         menuScene.playButtonEffect = Img("PlayEffect", playButton.transform, new Sprite("glow")).gameObject;
-        Btn("Settings", menuPanel, () => sceneController.ToSettings());
-        Btn("Shop", menuPanel, () => sceneController.ToShop());
+        language.settings = Btn("Settings", menuPanel, () => sceneController.ToSettings(), true).GetComponent<TextMeshProUGUI>();
+        language.shop = Btn("Shop", menuPanel, () => sceneController.ToShop(), true).GetComponent<TextMeshProUGUI>();
         menuScene.notificationShop = Img("ShopMark", menuPanel, new Sprite("mark"));
-        Btn("Achievements", menuPanel, () => sceneController.ToAchievements());
+        language.achievements = Btn("Achievements", menuPanel, () => sceneController.ToAchievements(), true).GetComponent<TextMeshProUGUI>();
         menuScene.notificationAch = Img("AchievementsMark", menuPanel, new Sprite("mark"));
         Btn("Quit", menuPanel, () => sceneController.ToQuit());
         menuScene.menu = Obj("Menu", menuPanel);
@@ -331,7 +331,6 @@ public class MainScene
         settings.langController = language;
         settings.musicController = music;
         settings.langSprites = new[] { new Sprite("flagEN"), new Sprite("flagDE"), new Sprite("flagES"), new Sprite("flagFR"), new Sprite("flagIT"), new Sprite("flagPT") };
-        language.settings = Text("Title", settingsPanel);
         language.language = Text("LanguageLabel", settingsPanel);
         settings.language = Img("Flag", settingsPanel);
         Btn("LangPrev", settingsPanel, () => settings.PrevLang(false));
@@ -390,7 +389,6 @@ public class MainScene
         shop.spritesBlocks = Sprites("shopBlocks", 4);
         shop.blockClips = new[] { new AudioClip("place0"), new AudioClip("place1"), new AudioClip("place2"), new AudioClip("place3") };
         shop.prices = new[] { 0, 50, 100, 150 };
-        language.shop = Text("Title", shopPanel);
         shop.diamondsText = Text("Diamonds", shopPanel);
         language.shopUseButton = new TextMeshProUGUI[3];
         language.shopInUseButton = new TextMeshProUGUI[3];
@@ -431,7 +429,6 @@ public class MainScene
         var achievementsPanel = Panel("AchievementsScreen", Scene.achievements);
         achievements = achievementsPanel.gameObject.AddComponent<AchievementsScene>();
         achievements.langController = language;
-        language.achievements = Text("Title", achievementsPanel);
         achievements.diamonds = Text("Diamonds", achievementsPanel);
         achievements.diamondsEndPos = Obj("DiamondsIcon", achievementsPanel, 3f, 8f).transform;
         achievements.diamondsPool = Obj("FlyingDiamonds", achievementsPanel).transform;

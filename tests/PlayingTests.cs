@@ -4,7 +4,7 @@ using Xunit;
 
 public class PlayingTests
 {
-    static readonly string[] crossBoard =
+    public static readonly string[] crossBoard =
     {
         "#.........", "#.........", "#.........", "#.........", "#.........",
         "#.........", "#.........", "#.........", "#.........", ".#########",

@@ -11,7 +11,7 @@ public class StartTests
         Assert.Equal(Scene.menu, host.CurrentScreen);
         Assert.Equal("English", host.scene.language.textConfig.EN);
         Assert.Equal("SCORE", host.scene.language.scoreLabel.text);
-        Assert.Equal("SETTINGS", host.scene.language.settings.text);
+        Assert.Contains("[Settings] SETTINGS", host.Screen());
         var music = host.scene.music.music;
         Assert.True(music.isPlaying);
         Assert.Contains(music.clip.name, new[] { "menuTrack1", "menuTrack2" });
