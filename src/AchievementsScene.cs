@@ -77,7 +77,7 @@ public class AchievementsScene : MonoBehaviour
 
     public void CheckAchievements(AchievementType type, int value)
     {
-        if(type == AchievementType.none)
+        if(type == AchievementType.score)
         {
             if(value >= allAchievements[0].value)
             {
