@@ -402,6 +402,21 @@ namespace UnityEngine
             return go;
         }
 
+        // As Unity's serializer does, a new script's serialized fields of [Serializable] classes
+        // (such as its events) hold an instance rather than null.
+        internal static void CreateSerializedObjects(Component c)
+        {
+            if (IsEngineType(c.GetType()))
+                return;
+            foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                var t = f.FieldType;
+                if ((f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(c) == null && t.IsClass && t.IsSerializable
+                    && t != typeof(string) && !t.IsArray && !typeof(Delegate).IsAssignableFrom(t) && !typeof(Object).IsAssignableFrom(t))
+                    f.SetValue(c, Activator.CreateInstance(t, true));
+            }
+        }
+
         static bool IsEngineType(Type t) => t.Namespace != null && (t.Namespace.StartsWith("UnityEngine") || t.Namespace == "TMPro");
 
         // Copies what Unity serializes (public and [SerializeField] fields; all fields of the

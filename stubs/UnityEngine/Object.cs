@@ -111,6 +111,7 @@ namespace UnityEngine
                 if (FindComponent(r.type) == null)
                     AddComponent(r.type);
             var c = (Component)Activator.CreateInstance(type, true);
+            Engine.CreateSerializedObjects(c);
             c.gameObject = this;
             components.Add(c);
             Engine.ComponentAdded(c);
