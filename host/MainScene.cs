@@ -331,28 +331,24 @@ public class MainScene
         settings.langController = language;
         settings.musicController = music;
         settings.langSprites = new[] { new Sprite("flagEN"), new Sprite("flagDE"), new Sprite("flagES"), new Sprite("flagFR"), new Sprite("flagIT"), new Sprite("flagPT") };
-        language.language = Text("LanguageLabel", settingsPanel);
-        settings.language = Img("Flag", settingsPanel);
-        Btn("LangPrev", settingsPanel, () => settings.PrevLang(false));
-        Btn("LangNext", settingsPanel, () => settings.NextLang(false));
-        language.music = Text("MusicLabel", settingsPanel);
-        settings.musicSlider = Sld("Music", settingsPanel, v => settings.SaveMusicValue(false));
-        language.sounds = Text("SoundsLabel", settingsPanel);
-        settings.soundsSlider = Sld("Sounds", settingsPanel, v => settings.SaveSoundsValue(false));
+        // The language and volume controls, alike on the settings and the pause settings screens
+        (TextMeshProUGUI, Image, TextMeshProUGUI, Slider, TextMeshProUGUI, Slider) Controls(Transform panel, bool paused)
+        {
+            var languageLabel = Text("LanguageLabel", panel);
+            var flag = Img("Flag", panel);
+            Btn("LangPrev", panel, () => settings.PrevLang(paused));
+            Btn("LangNext", panel, () => settings.NextLang(paused));
+            return (languageLabel, flag, Text("MusicLabel", panel), Sld("Music", panel, v => settings.SaveMusicValue(paused)),
+                Text("SoundsLabel", panel), Sld("Sounds", panel, v => settings.SaveSoundsValue(paused)));
+        }
+        (language.language, settings.language, language.music, settings.musicSlider, language.sounds, settings.soundsSlider) = Controls(settingsPanel, false);
         language.instructionsButton = Btn("Instructions", settingsPanel, () => sceneController.ToInstructions(), true).GetComponent<TextMeshProUGUI>();
         language.aboutButton = Btn("About", settingsPanel, () => sceneController.ToAbout(), true).GetComponent<TextMeshProUGUI>();
         language.tutorialButton = Btn("Tutorial", settingsPanel, () => sceneController.TutorialQuestion(), true).GetComponent<TextMeshProUGUI>();
         Btn("ShakeType", settingsPanel, () => shake.ChangeShakeType());
         Btn("Back", settingsPanel, () => sceneController.ToMenu());
         language.pauseSettings = Text("Title", pauseSettings);
-        language.pauseLanguage = Text("LanguageLabel", pauseSettings);
-        settings.pauseLanguage = Img("Flag", pauseSettings);
-        Btn("LangPrev", pauseSettings, () => settings.PrevLang(true));
-        Btn("LangNext", pauseSettings, () => settings.NextLang(true));
-        language.pauseMusic = Text("MusicLabel", pauseSettings);
-        settings.pauseMusicSlider = Sld("Music", pauseSettings, v => settings.SaveMusicValue(true));
-        language.pauseSounds = Text("SoundsLabel", pauseSettings);
-        settings.pauseSoundsSlider = Sld("Sounds", pauseSettings, v => settings.SaveSoundsValue(true));
+        (language.pauseLanguage, settings.pauseLanguage, language.pauseMusic, settings.pauseMusicSlider, language.pauseSounds, settings.pauseSoundsSlider) = Controls(pauseSettings, true);
         Btn("Back", pauseSettings, () => sceneController.ToPause());
 
         var instructions = Panel("InstructionsScreen", Scene.instructions);
