@@ -1,9 +1,8 @@
 /*
  * Stand-in for the engine (not Unity itself): the engine's components that the game uses. Nothing
  * is drawn or played: sprites and clips are named blank placeholders, AudioSource keeps a log of
- * what was heard, ParticleSystem only counts its emitting time down, Animator keeps the last
- * trigger and runs the callbacks a host hangs on triggers (as animation events), and the bodies
- * move by their velocity.
+ * what was heard, ParticleSystem only counts its emitting time down, Animator runs the
+ * callbacks a host hangs on triggers (as animation events), and the bodies move by their velocity.
  */
 using System;
 using System.Collections.Generic;
@@ -113,7 +112,6 @@ namespace UnityEngine
         float emitting;
 
         public bool isEmitting => emitting > 0f;
-        public bool isPlaying => emitting > 0f;
 
         public void Play() => emitting = main.duration;
 
@@ -136,9 +134,6 @@ namespace UnityEngine
         readonly Dictionary<string, List<(float delay, Action callback)>> events = new Dictionary<string, List<(float, Action)>>();
         readonly List<(float time, Action callback)> pending = new List<(float, Action)>();
 
-        /// <summary>The last trigger set: the state the animator moved to.</summary>
-        public string state { get; private set; } = "";
-
         /// <summary>Host: an animation event, called that many seconds after the trigger is set.</summary>
         public void AddEvent(string trigger, float delay, Action callback)
         {
@@ -149,7 +144,6 @@ namespace UnityEngine
 
         public void SetTrigger(string trigger)
         {
-            state = trigger;
             if (events.TryGetValue(trigger, out var list))
                 foreach (var (delay, callback) in list)
                     pending.Add((Time.time + delay, callback));

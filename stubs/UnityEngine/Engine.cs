@@ -24,7 +24,7 @@ namespace UnityEngine
         static readonly Dictionary<int, Action> sceneBuilders = new Dictionary<int, Action>();
         static int pendingScene = -1;
 
-        public static int frameCount { get; private set; }
+        static int frameCount;
 
         /// <summary>Forgets every object, scene builder and frame count (for a fresh run in the same process).</summary>
         public static void Reset()

@@ -125,8 +125,6 @@ namespace UnityEngine
 
         public static float Range(float min, float max) => min + (float)random.NextDouble() * (max - min);
 
-        public static float value => (float)random.NextDouble();
-
         public static Vector3 insideUnitSphere
         {
             get

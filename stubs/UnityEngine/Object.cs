@@ -33,8 +33,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null);
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Engine.Instantiate(original, parent);
-
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
@@ -89,20 +87,6 @@ namespace UnityEngine
             return default;
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            var c = GetComponent<T>();
-            if (c != null)
-                return c;
-            foreach (Transform child in transform)
-            {
-                c = child.gameObject.GetComponentInChildren<T>();
-                if (c != null)
-                    return c;
-            }
-            return default;
-        }
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type type)
@@ -135,7 +119,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
 
         // Per-frame work of the engine's own components (particles, animators, bodies).
         internal virtual void EngineUpdate() { }

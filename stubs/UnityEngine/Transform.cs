@@ -104,8 +104,6 @@ namespace UnityEngine
             set => localAngle = value.z - (parentTransform is null ? 0f : parentTransform.WorldAngle);
         }
 
-        public Vector3 localEulerAngles { get => new Vector3(0f, 0f, Normalize(localAngle)); set => localAngle = value.z; }
-
         static float Normalize(float angle)
         {
             angle %= 360f;
@@ -121,17 +119,6 @@ namespace UnityEngine
             var d = position - point;
             position = point + new Vector3(cos * d.x - sin * d.y, sin * d.x + cos * d.y, d.z);
             localAngle += angle;
-        }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string childName)
-        {
-            foreach (var child in children)
-                if (child.name == childName)
-                    return child;
-            return null;
         }
 
         // A snapshot, so that destroying or re-parenting children inside the loop is safe.
