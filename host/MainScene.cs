@@ -464,7 +464,6 @@ public class MainScene
         popup.okImage = Add<SpriteRenderer>("Tick", popupGO.transform).transform;
         achievements.achievementPopup = popup;
 
-        game.sceneController = null;
         game.languageController = language;
         game.achievementScript = achievements;
         menuScene.achievementsScript = achievements;
