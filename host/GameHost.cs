@@ -104,7 +104,7 @@ public class GameHost
                 break;
         }
         if (error != null)
-            return error;
+            return error + "\n";
         Run(wait);
         return Screen();
     }
@@ -153,7 +153,7 @@ public class GameHost
             }
         }
         if (scene.popup != null && scene.popup.gameObject.activeInHierarchy)
-            text.AppendLine("achievement popup: " + scene.popup.achievementName.text);
+            text.AppendLine("achievement popup: " + scene.language.achievementPopup.text + ": " + scene.popup.achievementName.text);
         var heard = new List<(string clip, int times)>();
         foreach (var h in AudioSource.heard.Where(h => h.source != "Music"))
             if (heard.Count > 0 && heard[^1].clip == h.clip)

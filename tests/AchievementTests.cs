@@ -11,8 +11,8 @@ public class AchievementTests
         var first = host.Execute("drag 0 0 0");
         var second = host.Execute("wait 2.5");
 
-        Assert.Contains("achievement popup: Get 1000 points", first);
-        Assert.Contains("achievement popup: Get 2500 points", second);
+        Assert.Contains("achievement popup: Achievement: Get 1000 points", first);
+        Assert.Contains("achievement popup: Achievement: Get 2500 points", second);
         Assert.Contains("sounds: achievement", second);
         Assert.Equal(new[] { 1, 1, 0 }, Enumerable.Range(0, 3).Select(i => PlayerPrefs.GetInt("achievement" + i)));
 
@@ -63,7 +63,7 @@ public class AchievementTests
         var host = Play.Start();
         var achievements = host.scene.achievements;
         achievements.CheckAchievements(AchievementType.undo, 1);
-        Assert.Contains("achievement popup: Use undo\n", host.Execute("wait 1"));
+        Assert.Contains("achievement popup: Achievement: Use undo\n", host.Execute("wait 1"));
         host.Execute("wait 3");
 
         achievements.CheckAchievements(AchievementType.undo, 1);

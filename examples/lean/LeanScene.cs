@@ -56,15 +56,23 @@ public class LeanScene
     {
         var w = line.Trim().Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
         float Number(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
+        const string usage = "commands: down ID X Y | move ID X Y | up ID | wait SECONDS\n";
         int frames = 1;
-        if (w.Length == 4 && (w[0] == "down" || w[0] == "move"))
-            Input.SetTouch(int.Parse(w[1]), new Vector2(Number(2), Number(3)), w[0] == "down" ? TouchPhase.Began : TouchPhase.Moved);
-        else if (w.Length == 2 && w[0] == "up")
-            Input.SetTouch(int.Parse(w[1]), LeanTouch.Fingers.Find(f => f.Index == int.Parse(w[1]))?.ScreenPosition ?? Vector2.zero, TouchPhase.Ended);
-        else if (w.Length == 2 && w[0] == "wait")
-            frames = Mathf.RoundToInt(Number(1) / Time.step);
-        else
-            return "commands: down ID X Y | move ID X Y | up ID | wait SECONDS\n";
+        try
+        {
+            if (w.Length == 4 && (w[0] == "down" || w[0] == "move"))
+                Input.SetTouch(int.Parse(w[1]), new Vector2(Number(2), Number(3)), w[0] == "down" ? TouchPhase.Began : TouchPhase.Moved);
+            else if (w.Length == 2 && w[0] == "up")
+                Input.SetTouch(int.Parse(w[1]), LeanTouch.Fingers.Find(f => f.Index == int.Parse(w[1]))?.ScreenPosition ?? Vector2.zero, TouchPhase.Ended);
+            else if (w.Length == 2 && w[0] == "wait")
+                frames = Mathf.RoundToInt(Number(1) / Time.step);
+            else
+                return usage;
+        }
+        catch (System.Exception e) when (e is System.FormatException || e is System.OverflowException)
+        {
+            return usage;
+        }
         for (int i = 0; i < frames; i++)
             Engine.Frame();
         return State();

@@ -121,7 +121,8 @@ namespace UnityEngine
                 if (store == null || file != path)
                 {
                     path = file;
-                    store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) : new Store();
+                    var json = File.Exists(path) ? File.ReadAllText(path) : "";
+                    store = string.IsNullOrWhiteSpace(json) ? new Store() : JsonSerializer.Deserialize<Store>(json);
                 }
                 return store;
             }
