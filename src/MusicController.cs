@@ -40,7 +40,7 @@ public class MusicController : MonoBehaviour
     {
         if (musicController != null)
         {
-            Destroy(musicController);
+            Destroy(gameObject);
         }
         else
         {

@@ -26,7 +26,7 @@ public class SceneController : MonoBehaviour
         // Singleton
         if (sceneController != null)
         {
-            Destroy(sceneController);
+            Destroy(this);
         }
         else
         {

@@ -15,17 +15,22 @@ public class ScreenShake : MonoBehaviour
     public float shakeAmount = 0.7f;
 
     private bool shake = false;
+    private bool shakeGridOnly;   // the type of the running shake, kept until it ends
     private float shakeTime;
     private Vector3 initialPosition;
     private Vector3 initialPositionGrid;
-    private Vector3 initialPositionPools;
+    private Vector3[] initialPositionPools;
 
     public void VibrateForTime(float time, float amount) {
+        if (!shake)
+        {
+            shakeGridOnly = gridOnly;
+        }
         shake = true;
         shakeTime = time;
         shakeAmount = amount;
 
-        if(gridOnly == false)
+        if(shakeGridOnly == false)
         {
             canvas.renderMode = RenderMode.ScreenSpaceCamera;   // have to set render mode on each shake!
             canvas.renderMode = RenderMode.WorldSpace;
@@ -38,7 +43,11 @@ public class ScreenShake : MonoBehaviour
     {
         initialPosition = transform.position;
         initialPositionGrid = grid.transform.localPosition;
-        initialPositionPools = pools[0].transform.localPosition;
+        initialPositionPools = new Vector3[pools.Length];
+        for (int i = 0; i < pools.Length; i++)
+        {
+            initialPositionPools[i] = pools[i].transform.localPosition;
+        }
     }
 
     public void ChangeShakeType()
@@ -59,14 +68,14 @@ public class ScreenShake : MonoBehaviour
         {
             if (shakeTime > 0)
             {
-                if(gridOnly == true)
+                if(shakeGridOnly == true)
                 {
                     Vector3 moveVector = Random.insideUnitSphere;
                     grid.transform.localPosition = moveVector * shakeAmount + initialPositionGrid;
 
                     for (int i = 0; i < pools.Length; i++)
                     {
-                        pools[i].transform.localPosition = moveVector * shakeAmount + initialPositionPools;
+                        pools[i].transform.localPosition = moveVector * shakeAmount + initialPositionPools[i];
                     }
                 }
                 else
@@ -79,13 +88,13 @@ public class ScreenShake : MonoBehaviour
             else
             {
                 shakeTime = 0f;
-                if(gridOnly == true)
+                if(shakeGridOnly == true)
                 {
                     grid.transform.localPosition = initialPositionGrid;
 
                     for (int i = 0; i < pools.Length; i++)
                     {
-                        pools[i].transform.localPosition = initialPositionPools;
+                        pools[i].transform.localPosition = initialPositionPools[i];
                     }
                 }
                 else

@@ -18,4 +18,21 @@ public class StartTests
         Assert.Equal(0.5f, music.volume);
         Assert.Contains("[Play]", host.Screen());
     }
+
+    [Fact]
+    public void ASecondMusicOrSceneControllerLeavesTheFirstInCharge()
+    {
+        var host = Play.Start();
+        var music = Object.Instantiate(host.scene.music.gameObject);
+        var controller = Object.Instantiate(host.scene.sceneController.gameObject);
+        host.Run(0.5f);
+
+        Assert.Same(host.scene.music, MusicController.musicController);
+        Assert.True(MusicController.musicController);
+        Assert.False(music);
+        Assert.Same(host.scene.sceneController, SceneController.sceneController);
+        Assert.True(SceneController.sceneController);
+        Assert.False(controller.GetComponent<SceneController>());
+        Assert.Contains("music: menuTrack", host.Screen());
+    }
 }
