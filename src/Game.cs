@@ -411,9 +411,7 @@ public class Game : MonoBehaviour
         if (spawnedShapes[poolPosition] && !currentSelectedBlock && blockFinger == null)
         {
             // Sound
-            MusicController.musicController.PlaySounds(                               // 12 - block in hand
-                musicID: 12
-            );
+            MusicController.musicController.PlaySounds(12);   // block in hand
 
             selectedPosition = poolPosition;
 
@@ -527,9 +525,7 @@ public class Game : MonoBehaviour
 
         if (placingBlockTime == 1)
         {
-            MusicController.musicController.PlaySounds(                               // 1 - block place in board
-                musicID: 1
-            );
+            MusicController.musicController.PlaySounds(1);   // block place in board
 
             placingBlock = false;
 
@@ -618,9 +614,7 @@ public class Game : MonoBehaviour
     {
         yield return new WaitWhile(()=> undoButtonPS.isEmitting == true);
 
-        MusicController.musicController.PlaySounds(                               // 8 - undo button active
-            musicID: 8
-        );
+        MusicController.musicController.PlaySounds(8);   // undo button active
 
         undoStacksText.gameObject.SetActive(false);
         undoButton.interactable = true;
@@ -650,10 +644,7 @@ public class Game : MonoBehaviour
             }
             else if (lerpBlockTime == 1)
             {
-                MusicController.musicController.PlayPitchingSounds(                               // 1 - block place in board
-                    musicID: 1,
-                    pitch: 1.5f
-                );
+                MusicController.musicController.PlayPitchingSounds(1, 1.5f);   // block place in board
 
                 spawnedShapes[lerpBlockPosition].transform.localScale = new Vector3(0.5f * spawnedShapes[lerpBlockPosition].GetComponent<Blocks>().mirroredScale, 0.5f, 1);
                 spawnedShapes[lerpBlockPosition].transform.position = poolPositions[lerpBlockPosition].position + spawnedShapes[lerpBlockPosition].transform.position - spawnedShapes[lerpBlockPosition].GetComponent<Blocks>().pivot.position;
@@ -730,9 +721,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+100";
             msgText.text = languageController.SetMessage(0);         // Excellent
 
-            MusicController.musicController.PlaySounds(                               // 2 - explode 1
-                musicID: 2
-            );
+            MusicController.musicController.PlaySounds(2);   // explode 1
         }
         else if (totalDestroyed == 2)
         {
@@ -740,9 +729,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+300";
             msgText.text = languageController.SetMessage(1);         // Great
             
-            MusicController.musicController.PlaySounds(                               // 3 - explode 2
-                musicID: 3
-            );
+            MusicController.musicController.PlaySounds(3);   // explode 2
         }
         else if (totalDestroyed == 3)
         {
@@ -750,9 +737,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+600";
             msgText.text = languageController.SetMessage(2);         // Cool
             
-            MusicController.musicController.PlaySounds(                               // 4 - explode 3
-                musicID: 4
-            );
+            MusicController.musicController.PlaySounds(4);   // explode 3
         }
         else if (totalDestroyed == 4)
         {
@@ -760,9 +745,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+1000";
             msgText.text = languageController.SetMessage(3);         // Amazing
             
-            MusicController.musicController.PlaySounds(                               // 5 - explode 4
-                musicID: 5
-            );
+            MusicController.musicController.PlaySounds(5);   // explode 4
         }
         else if (totalDestroyed == 5)
         {
@@ -770,9 +753,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+2000";
             msgText.text = languageController.SetMessage(4);         // Fantastic
             
-            MusicController.musicController.PlaySounds(                               // 6 - explode 5
-                musicID: 6
-            );
+            MusicController.musicController.PlaySounds(6);   // explode 5
         }
         else if (totalDestroyed >= 6)
         {
@@ -780,9 +761,7 @@ public class Game : MonoBehaviour
             msgScore.text = "+3000";
             msgText.text = languageController.SetMessage(5);         // Perfect!!!
             
-            MusicController.musicController.PlaySounds(                               // 10 - explode 6
-                musicID: 10
-            );
+            MusicController.musicController.PlaySounds(10);   // explode 6
         }
         else
         {
@@ -885,10 +864,7 @@ public class Game : MonoBehaviour
             return;
         }
 
-        MusicController.musicController.PlayPitchingSounds(                               // 17 - destruct block
-            musicID: 17,
-            pitch: pitchInsideNumber
-        );
+        MusicController.musicController.PlayPitchingSounds(17, pitchInsideNumber);   // destruct block
 
         placedBlock.GetComponent<ParticleSystem>().Play();
         placedBlock.GetComponent<Block>().FadeOut();
@@ -1225,9 +1201,7 @@ public class Game : MonoBehaviour
             return;
 
         // Sound
-        MusicController.musicController.PlaySounds(                               // 7 - undo
-            musicID: 7
-        );
+        MusicController.musicController.PlaySounds(7);   // undo
 
         // Recover removed blocks on getted undo position
         for (int i = 0; i < undoRemovedBlocks.Count; i++)
@@ -1472,9 +1446,7 @@ public class Game : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
 
-        MusicController.musicController.PlaySounds(                               // 18 - grey out blocks (game over)
-            musicID: 18
-        );
+        MusicController.musicController.PlaySounds(18);   // grey out blocks (game over)
 
         // Blocks in pool
         for (int i = 0; i < list.Count; i++)
@@ -1826,14 +1798,8 @@ public class Game : MonoBehaviour
                 
                 if (tutorialSound)
                 {
-                    StartCoroutine(MusicController.musicController.PlaySoundsWithDelay(                               // 19 - new blocks
-                        musicID: 19,
-                        delay: 0.375f
-                    ));
-                    StartCoroutine(MusicController.musicController.PlaySoundsWithDelay(                               // 19 - new blocks
-                        musicID: 19,
-                        delay: 0.375f + 0.75f
-                    ));
+                    StartCoroutine(MusicController.musicController.PlaySoundsWithDelay(19, 0.375f));   // new blocks
+                    StartCoroutine(MusicController.musicController.PlaySoundsWithDelay(19, 0.375f + 0.75f));   // new blocks
                     tutorialSound = false;
                 }
             }

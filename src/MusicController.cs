@@ -90,23 +90,23 @@ public class MusicController : MonoBehaviour
         music.Play();
     }
 
-    public void PlaySounds(int musicID)
+    public void PlaySounds(int id)
     {
         if (sounds.volume == 0)
         {
             return;
         }
-        sounds.PlayOneShot(soundClips[musicID].clip, soundClips[musicID].volume);
+        sounds.PlayOneShot(soundClips[id].clip, soundClips[id].volume);
     }
 
-    public void PlayPitchingSounds(int musicID, float pitch = 1)
+    public void PlayPitchingSounds(int id, float pitchScale = 1)
     {
         if (sounds.volume == 0)
         {
             return;
         }
-        pitchingSource.pitch = pitch;
-        pitchingSource.PlayOneShot(soundClips[musicID].clip, soundClips[musicID].volume);
+        pitchingSource.pitch = pitchScale;
+        pitchingSource.PlayOneShot(soundClips[id].clip, soundClips[id].volume);
     }
 
     public void PlayLoopSound(int id, bool loop = true)
@@ -131,10 +131,10 @@ public class MusicController : MonoBehaviour
         pitchingSource.pitch = pitch;
     }
 
-    public IEnumerator PlaySoundsWithDelay(int musicID, float delay)
+    public IEnumerator PlaySoundsWithDelay(int id, float delay)
     {
         yield return new WaitForSeconds(delay);
-        PlaySounds(musicID);
+        PlaySounds(id);
     }
 
     private void Update()
