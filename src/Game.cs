@@ -825,22 +825,13 @@ public class Game : MonoBehaviour
         // Set player score
         SetScore();
         
-        /// Destroy effect 
-        int undoBlocksSum = 0;
-        int placedBlocksSum = 0;
-        int totalPlacedBlocks = 0;
-
-        // Sum block positions
+        // Destroy effect
         for (int i = 0; i < undoRemovedBlocks.Count; i++)
         {
             if (placedBlocks.Contains(undoRemovedBlocks[i]))
             {
                 // Destruct effect
                 BlockDestruction(undoRemovedBlocks[i], 0.9f);
-
-                undoBlocksSum += Mathf.RoundToInt(undoRemovedBlocks[i].transform.localPosition.x);
-                placedBlocksSum += Mathf.RoundToInt(undoRemovedBlocks[i].transform.localPosition.y);
-                totalPlacedBlocks++;
             }
         }
 
@@ -854,7 +845,7 @@ public class Game : MonoBehaviour
     // Placed block destruction
     public void BlockDestruction(GameObject placedBlock, float pitchScale)
     {
-        float pitchInsideNumber = pitchScale + 0.1f;
+        float pitch = pitchScale + 0.1f;
 
         int columnPosX = Mathf.RoundToInt(placedBlock.transform.localPosition.x);   // 0, 1, 2, 3, 4, 5, 6, 7, 8 or 9
         int rowPosY = Mathf.RoundToInt(placedBlock.transform.localPosition.y);      // 0, 1, 2, 3, 4, 5, 6, 7, 8 or 9
@@ -864,23 +855,23 @@ public class Game : MonoBehaviour
             return;
         }
 
-        MusicController.musicController.PlayPitchingSounds(17, pitchInsideNumber);   // destruct block
+        MusicController.musicController.PlayPitchingSounds(17, pitch);   // destruct block
 
         placedBlock.GetComponent<ParticleSystem>().Play();
         placedBlock.GetComponent<Block>().FadeOut();
         gameGridcol[columnPosX].row[rowPosY] = null;
 
         if (columnPosX - 1 >= 0 && gameGridcol[columnPosX - 1].row[rowPosY] && !placedBlocks.Contains(gameGridcol[columnPosX - 1].row[rowPosY].gameObject) && undoRemovedBlocks.Contains(gameGridcol[columnPosX - 1].row[rowPosY].gameObject))
-            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX - 1].row[rowPosY].gameObject, pitchInsideNumber));
+            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX - 1].row[rowPosY].gameObject, pitch));
 
         if (columnPosX + 1 < areaSize && gameGridcol[columnPosX + 1].row[rowPosY] && !placedBlocks.Contains(gameGridcol[columnPosX + 1].row[rowPosY].gameObject) && undoRemovedBlocks.Contains(gameGridcol[columnPosX + 1].row[rowPosY].gameObject))
-            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX + 1].row[rowPosY].gameObject, pitchInsideNumber));
+            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX + 1].row[rowPosY].gameObject, pitch));
 
         if (rowPosY - 1 >= 0 && gameGridcol[columnPosX].row[rowPosY - 1] && !placedBlocks.Contains(gameGridcol[columnPosX].row[rowPosY - 1].gameObject) && undoRemovedBlocks.Contains(gameGridcol[columnPosX].row[rowPosY - 1].gameObject))
-            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX].row[rowPosY - 1].gameObject, pitchInsideNumber));
+            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX].row[rowPosY - 1].gameObject, pitch));
 
         if (rowPosY + 1 < areaSize && gameGridcol[columnPosX].row[rowPosY + 1] && !placedBlocks.Contains(gameGridcol[columnPosX].row[rowPosY + 1].gameObject) && undoRemovedBlocks.Contains(gameGridcol[columnPosX].row[rowPosY + 1].gameObject))
-            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX].row[rowPosY + 1].gameObject, pitchInsideNumber));
+            StartCoroutine(BlockDestructionCour(gameGridcol[columnPosX].row[rowPosY + 1].gameObject, pitch));
     }
 
     // Block destruction delay
@@ -967,8 +958,7 @@ public class Game : MonoBehaviour
             {
                 // Spawn random block
                 int number = Random.Range(0, blockPrefabs.Length);
-                var icon = Instantiate(blockPrefabs[number], spawnedShapesPool);
-                spawnedShapes[i] = icon;
+                spawnedShapes[i] = Instantiate(blockPrefabs[number], spawnedShapesPool);
 
                 // Set random sprite for every block
                 spawnedShapes[i].GetComponent<Blocks>().SetSprite(GetRandomBlockSprite());
@@ -1297,7 +1287,7 @@ public class Game : MonoBehaviour
     public bool IsGameOver()
     {
         bool gameOver = true;
-        int canPlaceVariables = 0;
+        int canPlaceCount = 0;
 
         // Hint clear
         foreach (Transform child in hintPool)
@@ -1310,7 +1300,7 @@ public class Game : MonoBehaviour
         // Spawned shapes
         for (int i = 0; i < spawnedShapes.Length; i++)
         {
-            bool cantPlace = false;
+            bool canPlace = false;
 
             if (!spawnedShapes[i])
                 continue;
@@ -1330,8 +1320,8 @@ public class Game : MonoBehaviour
                     if (shapeCanPlace)
                     {
                         gameOver = false;
-                        cantPlace = true;
-                        canPlaceVariables++;
+                        canPlace = true;
+                        canPlaceCount++;
 
                         // Add hint for Blocks
                         if (hintList.Count == 0)
@@ -1357,7 +1347,7 @@ public class Game : MonoBehaviour
             // No free space for current shape and rotation
             if (tutorialStep == 0)
             {
-                if (!cantPlace)
+                if (!canPlace)
                 {
                     for (int j = 0; j < spawnedShapes[i].GetComponent<Blocks>().blocks.Length; j++)
                     {
@@ -1375,7 +1365,7 @@ public class Game : MonoBehaviour
         }
 
         // Place one-block in game for block hint
-        if (canPlaceVariables == 1)
+        if (canPlaceCount == 1)
         {
             for (int i = 0; i < hintList.Count; i++)
             {
@@ -1412,33 +1402,33 @@ public class Game : MonoBehaviour
     // Game over -> grey out blocks
     public void GreyOutBlocks()
     {
-        List<GameObject> placedBlocks2 = new List<GameObject>();
+        List<GameObject> boardBlocks = new List<GameObject>();
 
         // Blocks in pool
         foreach (Transform child in placedBlocksPool)
         {
-            if (!placedBlocks2.Contains(child.gameObject))
-                placedBlocks2.Add(child.gameObject);
+            if (!boardBlocks.Contains(child.gameObject))
+                boardBlocks.Add(child.gameObject);
         }
 
         // Shuffle blocks
-        for (int i = 0; i < placedBlocks2.Count; i++)
+        for (int i = 0; i < boardBlocks.Count; i++)
         {
             // Temporary storage of the current value
-            GameObject temp = placedBlocks2[i];
+            GameObject temp = boardBlocks[i];
 
             // Random index from the remaining range
-            int rand = Random.Range(i, placedBlocks2.Count);
+            int rand = Random.Range(i, boardBlocks.Count);
 
             // Moves the value of the new index into the current index
-            placedBlocks2[i] = placedBlocks2[rand];
+            boardBlocks[i] = boardBlocks[rand];
 
             // Restoring the value of the current index with the value of the new index LIST[new] = TEMP
-            placedBlocks2[rand] = temp;
+            boardBlocks[rand] = temp;
         }
 
         // Grey out - one by one
-        StartCoroutine(GreyOut(placedBlocks2));
+        StartCoroutine(GreyOut(boardBlocks));
     }
  
     // Grey out - one by one
@@ -2194,8 +2184,8 @@ public class Game : MonoBehaviour
     {
         if (currentSelectedBlock && blockFinger != null)
         {
-            Vector3 screenPosistion = Camera.main.ScreenToWorldPoint(finger.ScreenPosition);
-            currentSelectedBlock.transform.position = new Vector3(screenPosistion.x, screenPosistion.y + 3f, currentSelectedBlock.transform.localPosition.z) + new Vector3(currentSelectedBlock.transform.position.x - currentSelectedBlock.GetComponent<Blocks>().pivot.position.x, currentSelectedBlock.transform.position.y - currentSelectedBlock.GetComponent<Blocks>().pivot.position.y, 0f);
+            Vector3 screenPosition = Camera.main.ScreenToWorldPoint(finger.ScreenPosition);
+            currentSelectedBlock.transform.position = new Vector3(screenPosition.x, screenPosition.y + 3f, currentSelectedBlock.transform.localPosition.z) + new Vector3(currentSelectedBlock.transform.position.x - currentSelectedBlock.GetComponent<Blocks>().pivot.position.x, currentSelectedBlock.transform.position.y - currentSelectedBlock.GetComponent<Blocks>().pivot.position.y, 0f);
 
             Hover();
         }
