@@ -42,7 +42,7 @@ public class Achievement : MonoBehaviour
     public bool IsNotClaimed()
     {
         var state = PlayerPrefs.GetInt("achievement" + id, 0);
-        return state == 1 ? true : false;
+        return state == 1;
     }
 
     public void SetTexts(string part1, string part2, string claim)
@@ -87,7 +87,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.undo)
         {
@@ -99,7 +99,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.destroyedRows)
         {
@@ -111,7 +111,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.destroyedCols)
         {
@@ -123,7 +123,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.destroyedDoubles)
         {
@@ -135,7 +135,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.destroyedTriples)
         {
@@ -147,7 +147,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
         else if(type == AchievementType.destroyedQuads)
         {
@@ -159,7 +159,7 @@ public class Achievement : MonoBehaviour
             else{
                 progressBarFill.enabled = true;
             }
-            progressBar.value = (float)progress/(float)value;
+            progressBar.value = (float)progress/value;
         }
     }
 

@@ -185,7 +185,7 @@ public class AchievementsScene : MonoBehaviour
             diamond.transform.position = pos;
             diamond.transform.localScale = new Vector3(.5f, .5f, 1f);
 
-            StartCoroutine(RewardDiamonds(diamond, pos, i * .05f, (float)reward/5f));
+            StartCoroutine(RewardDiamonds(diamond, pos, i * .05f, reward/5f));
         }
     }
 
@@ -193,7 +193,7 @@ public class AchievementsScene : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
 
-        diamond.gameObject.SetActive(true);
+        diamond.SetActive(true);
 
         float lerpTime = 0f;
         Vector3 pos = startPos;

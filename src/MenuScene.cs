@@ -30,7 +30,7 @@ public class MenuScene : MonoBehaviour
 
     public void SetNotificationMarks()
     {
-        notificationAch.enabled = achievementsScript.IsNotClaimed() ? true : false;
-        notificationShop.enabled = shopScript.CanBuyItem() ? true : false;
+        notificationAch.enabled = achievementsScript.IsNotClaimed();
+        notificationShop.enabled = shopScript.CanBuyItem();
     }
 }

@@ -108,7 +108,7 @@ public class ResultScene : MonoBehaviour
                     MusicController.musicController.pitchingSource.Stop();
                 }
 
-                rewardText.text = "" + Mathf.RoundToInt((float)value / 10.0f);
+                rewardText.text = "" + Mathf.RoundToInt(value / 10.0f);
             }
             else if(scoreAnimTimer >= 0.5f)
             {
@@ -198,12 +198,12 @@ public class ResultScene : MonoBehaviour
         diamondsText.text = "" + diamonds;
 
         diamondsBefore = diamonds;
-        diamondsInc = Mathf.RoundToInt((float)score / 10.0f) / 10f;
-        diamonds += Mathf.RoundToInt((float)score / 10.0f);
+        diamondsInc = Mathf.RoundToInt(score / 10.0f) / 10f;
+        diamonds += Mathf.RoundToInt(score / 10.0f);
         PlayerPrefs.SetInt("diamonds", diamonds);
 
         scoreNumber = score;
-        rewardNumber = Mathf.RoundToInt((float)score / 10.0f);
+        rewardNumber = Mathf.RoundToInt(score / 10.0f);
 
         scoreAnimTimer = 0f;
     }
@@ -228,7 +228,7 @@ public class ResultScene : MonoBehaviour
         diamond.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 
         // enable diamond
-        diamond.gameObject.SetActive(true);
+        diamond.SetActive(true);
 
         // move diamond
         float lerpTime = 0f;
@@ -260,7 +260,7 @@ public class ResultScene : MonoBehaviour
         diamond.transform.position = endPos.position;
 
         // disable diamond
-        diamond.gameObject.SetActive(false);
+        diamond.SetActive(false);
 
         // fix diamond incrementation
         diamondsBefore += scoreInc;
@@ -272,9 +272,7 @@ public class ResultScene : MonoBehaviour
 
     public static Vector3 CubeBezier3(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
     {
-        var slowStartEvenSlowerEnd = (((-p0 + 3 * (p1 - p2) + p3) * t + (3 * (p0 + p2) - 6 * p1)) * t + 3 * (p1 - p0)) * t + p0;
-        return slowStartEvenSlowerEnd;
-
+        return (((-p0 + 3 * (p1 - p2) + p3) * t + (3 * (p0 + p2) - 6 * p1)) * t + 3 * (p1 - p0)) * t + p0;
     }
 
     public void StopRewardAnim()

@@ -188,8 +188,8 @@ public class ShopScene : MonoBehaviour
 			string key = "bg" + i;
 			// Only marker 0 counts, so bought and in-use items are skipped; the balance is reread
 			// for every item and compared with prices at the item's index within its category.
-			bool lessThanMarker = PlayerPrefs.GetInt(key, 0) == 0 ? true : false;
-			if (lessThanMarker && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
+			bool notBought = PlayerPrefs.GetInt(key, 0) == 0;
+			if (notBought && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
 				return true;
 		}
 
@@ -197,16 +197,16 @@ public class ShopScene : MonoBehaviour
 		for (int i = 0; i < spritesGrid.Length; i++)
 		{
 			string key = "grid" + i;
-			bool lessThanMarker = PlayerPrefs.GetInt(key, 0) == 0 ? true : false;
-			if (lessThanMarker && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
+			bool notBought = PlayerPrefs.GetInt(key, 0) == 0;
+			if (notBought && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
 				return true;
 		}
 		// block items
 		for (int i = 0; i < spritesBlocks.Length; i++)
 		{
 			string key = "blocks" + i;
-			bool lessThanMarker = PlayerPrefs.GetInt(key, 0) == 0 ? true : false;
-			if (lessThanMarker && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
+			bool notBought = PlayerPrefs.GetInt(key, 0) == 0;
+			if (notBought && PlayerPrefs.GetInt("diamonds", 0) >= prices[i])
 				return true;
 		}
 
