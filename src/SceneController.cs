@@ -80,7 +80,7 @@ public class SceneController : MonoBehaviour
         PlayerPrefs.SetInt("gameSaved", 0);
         scene = Scene.game;
         gameScript.StartGame(true);
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("gameScene");
     }
@@ -93,7 +93,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.tutorial;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("tutorialScene");
     }
@@ -121,7 +121,7 @@ public class SceneController : MonoBehaviour
             gameScript.StartGame(false);
         }
 
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("gameScene");
     }
@@ -138,7 +138,7 @@ public class SceneController : MonoBehaviour
         menuScript.menu.SetActive(true);
         menuScript.SetNotificationMarks();
         scene = Scene.menu;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("menuScene");
     }
@@ -158,7 +158,7 @@ public class SceneController : MonoBehaviour
 
         scene = Scene.settings;
         settingsScript.SetValues(false);
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("settingsScene");
     }
@@ -177,7 +177,7 @@ public class SceneController : MonoBehaviour
 
         scene = Scene.shop;
         shopScript.SetValues();
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("shopScene");
     }
@@ -193,7 +193,7 @@ public class SceneController : MonoBehaviour
 
         if(scene != Scene.dallefenLogo)
         {
-            MusicController.musicController.PlaySounds(0);
+            MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
         }
 
         if (dontSet == false)
@@ -225,7 +225,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.instructions;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("instructionsScene");
     }
@@ -237,7 +237,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.about;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("aboutScene");
     }
@@ -256,7 +256,7 @@ public class SceneController : MonoBehaviour
 
         scene = Scene.achievements;
         achievementsScript.SetStates();
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("achievementsScene");
     }
@@ -270,7 +270,7 @@ public class SceneController : MonoBehaviour
 
         scene = Scene.pauseSettings;
         settingsScript.SetValues(true);
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("pauseSettingsScene");
     }
@@ -306,7 +306,7 @@ public class SceneController : MonoBehaviour
 
         gameScript.DeselectOnPause();
         scene = Scene.pause;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("pauseScene");
     }
@@ -319,7 +319,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.game;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
         
         sceneAnimator.SetTrigger("gameScene");
     }
@@ -332,7 +332,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.quit;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("quitScene");
     }
@@ -345,7 +345,7 @@ public class SceneController : MonoBehaviour
         }
 
         scene = Scene.restart;
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
 
         sceneAnimator.SetTrigger("restartScene");
     }

@@ -87,7 +87,7 @@ public class SettingsScene : MonoBehaviour
         language.sprite = langSprites[PlayerPrefs.GetInt("language", 0)];
         langController.SetTexts();
         achievementsScene.SetTexts();
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
     }
 
     public void NextLang(bool pause)
@@ -116,6 +116,6 @@ public class SettingsScene : MonoBehaviour
 
         langController.SetTexts();
         achievementsScene.SetTexts();
-        MusicController.musicController.PlaySounds(0);
+        MusicController.musicController.PlaySounds((int)MusicController.SoundClips.MenuSelection);
     }
 }
