@@ -83,8 +83,7 @@ public class Block : MonoBehaviour
             }
             if (alphaOutTimer > 0f)
             {
-                var a = Mathf.Lerp(0f, 1f, alphaOutTimer);
-                color.a = a;
+                color.a = Mathf.Lerp(0f, 1f, alphaOutTimer);
                 spriteRenderer.color = color;
 
                 alphaOutTimer -= Time.deltaTime * 3f;
@@ -106,8 +105,7 @@ public class Block : MonoBehaviour
             }
             if (alphaInTimer > 0f)
             {
-                var a = Mathf.Lerp(1f, 0f, alphaInTimer);
-                color.a = a;
+                color.a = Mathf.Lerp(1f, 0f, alphaInTimer);
                 spriteRenderer.color = color;
 
                 alphaInTimer -= Time.deltaTime * 3f;
@@ -129,8 +127,7 @@ public class Block : MonoBehaviour
             }
             if (greyOutTimer > 0f)
             {
-                Color a = Color.Lerp(new Color(.3f, .3f, .3f, 1f), Color.white, greyOutTimer);
-                spriteRenderer.color = a;
+                spriteRenderer.color = Color.Lerp(new Color(.3f, .3f, .3f, 1f), Color.white, greyOutTimer);
 
                 greyOutTimer -= Time.deltaTime * 3f;
             }
@@ -151,8 +148,7 @@ public class Block : MonoBehaviour
             }
             if (greyInTimer > 0f)
             {
-                Color a = Color.Lerp(Color.white, new Color(.3f, .3f, .3f, 1f), greyInTimer);
-                spriteRenderer.color = a;
+                spriteRenderer.color = Color.Lerp(Color.white, new Color(.3f, .3f, .3f, 1f), greyInTimer);
 
                 greyInTimer -= Time.deltaTime * 3f;
             }
