@@ -719,7 +719,7 @@ public class Game : MonoBehaviour
         {
             score += 100;
             msgScore.text = "+100";
-            msgText.text = languageController.SetMessage(0);         // Excellent
+            msgText.text = languageController.GetMessage(0);         // Excellent
 
             MusicController.musicController.PlaySounds(2);   // explode 1
         }
@@ -727,7 +727,7 @@ public class Game : MonoBehaviour
         {
             score += 300;
             msgScore.text = "+300";
-            msgText.text = languageController.SetMessage(1);         // Great
+            msgText.text = languageController.GetMessage(1);         // Great
             
             MusicController.musicController.PlaySounds(3);   // explode 2
         }
@@ -735,7 +735,7 @@ public class Game : MonoBehaviour
         {
             score += 600;
             msgScore.text = "+600";
-            msgText.text = languageController.SetMessage(2);         // Cool
+            msgText.text = languageController.GetMessage(2);         // Cool
             
             MusicController.musicController.PlaySounds(4);   // explode 3
         }
@@ -743,7 +743,7 @@ public class Game : MonoBehaviour
         {
             score += 1000;
             msgScore.text = "+1000";
-            msgText.text = languageController.SetMessage(3);         // Amazing
+            msgText.text = languageController.GetMessage(3);         // Amazing
             
             MusicController.musicController.PlaySounds(5);   // explode 4
         }
@@ -751,7 +751,7 @@ public class Game : MonoBehaviour
         {
             score += 2000;
             msgScore.text = "+2000";
-            msgText.text = languageController.SetMessage(4);         // Fantastic
+            msgText.text = languageController.GetMessage(4);         // Fantastic
             
             MusicController.musicController.PlaySounds(6);   // explode 5
         }
@@ -759,14 +759,14 @@ public class Game : MonoBehaviour
         {
             score += 3000;
             msgScore.text = "+3000";
-            msgText.text = languageController.SetMessage(5);         // Perfect!!!
+            msgText.text = languageController.GetMessage(5);         // Perfect!!!
             
             MusicController.musicController.PlaySounds(10);   // explode 6
         }
         else
         {
             msgScore.text = string.Empty;
-            msgText.text = languageController.SetMessage(0);         // Excellent
+            msgText.text = languageController.GetMessage(0);         // Excellent
         }
 
         // Destroy rows or cols if greater than 0
@@ -1676,7 +1676,7 @@ public class Game : MonoBehaviour
         else if (tutorialStep == 7)
         {
             // Message
-            tutorialMsg.SetText(languageController.SetTutorialMsg(2));
+            tutorialMsg.SetText(languageController.GetTutorialMsg(2));
             tutorialMsg.transform.localPosition = new Vector3(4.5f, 7.5f, 0f);
             tutorialMsg.FadeIn(1f);
         }
@@ -1700,7 +1700,7 @@ public class Game : MonoBehaviour
         else if (tutorialStep == 12)
         {
             // Message
-            tutorialMsg.SetText(languageController.SetTutorialMsg(3));
+            tutorialMsg.SetText(languageController.GetTutorialMsg(3));
             tutorialMsg.transform.localPosition = new Vector3(4.5f, 7.5f, 0f);
             tutorialMsg.FadeIn(1f);
 
@@ -1736,14 +1736,14 @@ public class Game : MonoBehaviour
     {
         // Message
         yield return new WaitWhile(() => tutorialMsg.gameObject.activeInHierarchy == true);
-        tutorialMsg.SetText(languageController.SetTutorialMsg(4));
+        tutorialMsg.SetText(languageController.GetTutorialMsg(4));
         tutorialMsg.FadeIn(1f);
         tutorialMsg.FadeOut(2.5f, true);
         tutorialMsg.gameObject.SetActive(true);
 
         // Message
         yield return new WaitWhile(() => tutorialMsg.gameObject.activeInHierarchy == true);
-        tutorialMsg.SetText(languageController.SetTutorialMsg(5));
+        tutorialMsg.SetText(languageController.GetTutorialMsg(5));
         tutorialMsg.FadeIn(1f);
         tutorialMsg.FadeOut(3.5f, true);
         tutorialMsg.gameObject.SetActive(true);
@@ -1802,7 +1802,7 @@ public class Game : MonoBehaviour
             else if (tutorialHandMove >= 1f && !tutorialMsg.gameObject.activeInHierarchy)
             {
                 tutorialMsg.SetDefault();
-                tutorialMsg.SetText(languageController.SetTutorialMsg(1));
+                tutorialMsg.SetText(languageController.GetTutorialMsg(1));
                 tutorialMsg.FadeIn(1f);
                 tutorialMsg.gameObject.SetActive(true);
             }

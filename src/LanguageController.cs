@@ -168,7 +168,7 @@ public class LanguageController : MonoBehaviour
         return textConfig.shopBuy[deviceLang];
     }
 
-    public string SetMessage(int level)
+    public string GetMessage(int level)
     {
         if (level == 1)
         {
@@ -194,7 +194,7 @@ public class LanguageController : MonoBehaviour
         return string.Empty;
     }
 
-    public string SetTutorialMsg(int num)
+    public string GetTutorialMsg(int num)
     {
         if (num == 1)
         {

@@ -36,7 +36,7 @@ public class SettingsTests
         host.Execute("tap Back");
         Assert.Contains("[Achievements] SUCCÈS", host.Screen());
         Assert.Contains("Text1: Obtiens 1000 points", host.Execute("tap Achievements"));
-        Assert.Equal("Génial", host.scene.language.SetMessage(1));
+        Assert.Equal("Génial", host.scene.language.GetMessage(1));
 
         var next = Play.Start(newFile: false);
         Assert.Contains("[Settings] PARAMÈTRES", next.Screen());
